@@ -43,7 +43,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		public int layer;
-		internal bool active = true;
+		public bool active = true;
 		internal readonly List<Component> components = new List<Component>();
 		public Transform transform { get; }
 
@@ -138,6 +138,14 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
+		internal bool awoken, started;
+
+		internal override Component Copy(GameObject owner)
+		{
+			MonoBehaviour m = (MonoBehaviour)base.Copy(owner);
+			m.awoken = m.started = false;
+			return m;
+		}
 	}
 
 	public class Camera : Behaviour
