@@ -22,7 +22,7 @@ while (Engine.running && (line = Console.ReadLine()) != null)
 		foreach ((Rect rect, string text) in Engine.drawn)
 			Console.WriteLine($"gui {rect} {text}");
 		Console.WriteLine($"cam1 {main.cam1.rect}  cam2 {main.cam2.rect}");
-		foreach (Renderer r in Engine.objects.Where(g => g.active).SelectMany(g => g.GetComponentsInChildren<Renderer>()).Where(r => r.enabled))
+		foreach (Renderer r in Engine.objects.Where(g => g.active).Select(g => g.GetComponent<Renderer>()).Where(r => r && r.enabled))
 			Console.WriteLine(r is LineRenderer laser
 				? $"laser {laser.positions[0]} to {laser.positions[^1]} {laser.material.GetColor("_TintColor")}"
 				: $"{r.gameObject.name} at {r.transform.position} {string.Join(" ", r.materials.Select(m => m.color))}");

@@ -21,6 +21,7 @@ public class EnemyBehaviour : MonoBehaviour {
 			{
 				player.energy -= energy;
 				ParticleEmitter boom = Object.Instantiate (Main.instance.pe_kill) as ParticleEmitter;
+				boom.gameObject.SetActiveRecursively(true);
 				boom.transform.position = this.transform.position + this.transform.up*0.5f;
 				Destroy(this.gameObject);
 

@@ -66,8 +66,8 @@ public class Main : MonoBehaviour {
 			string name1 = "A";
 			string name2 = "B";
 			// The survivor is whichever player still has energy. Player B is treated as fallen
-			// unless A's energy is at or below zero.
-			if (players[0].energy <= 0)
+			// unless A's energy is below zero.
+			if (players[0].energy < 0)
 			{
 				name1 = "B";
 				name2 = "A";
@@ -186,7 +186,7 @@ public class Main : MonoBehaviour {
 		}
 		UpdateMode();
 		// The prefab-like scene objects are hidden. Clones are made from them with Instantiate,
-		// and those clones are re-enabled here.
+		// and each clone is re-enabled where it is made.
 		enemy.gameObject.SetActiveRecursively(false);
 		pe_die.gameObject.SetActiveRecursively(false);
 		pe_kill.gameObject.SetActiveRecursively(false);
@@ -302,6 +302,7 @@ public class Main : MonoBehaviour {
 						if (eb.energy <= 0.0f)
 						{
 							ParticleEmitter boom = Object.Instantiate (pe_die) as ParticleEmitter;
+							boom.gameObject.SetActiveRecursively(true);
 							boom.transform.position = eb.transform.position + eb.transform.up*0.5f;
 							Destroy(eb.gameObject);
 						}
@@ -333,6 +334,7 @@ public class Main : MonoBehaviour {
 			}
 
 			EnemyBehaviour en = Object.Instantiate (enemy) as EnemyBehaviour;
+			en.gameObject.SetActiveRecursively(true);
 			en.target = players[Random.Range(0, players.Length)];
 			en.transform.position = en.target.transform.position;
 			en.transform.rotation = en.target.transform.rotation;

@@ -14,6 +14,22 @@ public class GameTests
 	}
 
 	static void Click((float, float) point) => Engine.Frame(new KeyCode[0], point);
+	// Runs until the next alien has come and started; given a point, stands it still there, upright.
+	static EnemyBehaviour NextAlien(Vector3? at = null)
+	{
+		EnemyBehaviour alien;
+		while (!(alien = GameObject.Find("Aliens")?.GetComponentInChildren<EnemyBehaviour>()))
+			Run(1);
+		Run(1);
+		if (at is Vector3 point)
+		{
+			alien.speedMul = 0;
+			alien.transform.position = point;
+			alien.transform.rotation = Helpers.shortestArcQuat(new Vector3(0, 1, 0), point.normalized);
+		}
+		return alien;
+	}
+
 	static Rect[] Drawn(string text) => Engine.drawn.Where(d => d.text == text).Select(d => d.rect).ToArray();
 	static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 1e-3f, $"{actual} is not {expected}");
 
@@ -105,5 +121,90 @@ public class GameTests
 		Scene.Load();
 		Run(1, KeyCode.Escape);
 		Assert.False(Engine.running);
+	}
+
+	[Fact]
+	public void AliensComeFromTheFarSideAndWalkTowardsTheirTarget()
+	{
+		Scene.Load();
+		Click(start);
+		EnemyBehaviour alien = NextAlien();
+		Transform t = alien.transform, target = alien.target.transform;
+		Assert.True(t.gameObject.active);
+		Assert.InRange(Vector3.Angle(t.position, target.position), 170, 180);
+		float angle = Vector3.Angle(t.position, target.position), size = t.localScale.x;
+		Run(50);
+		Assert.True(Vector3.Angle(t.position, target.position) < angle - 20);
+		Assert.Equal(20, t.position.magnitude, 2);
+		Assert.True(t.localScale.x > size);
+		alien.energy = 0.25f;
+		Run(1);
+		Assert.Equal(new Color(0.75f, 0.25f, 0), alien.GetComponent<Renderer>().materials[2].color);
+	}
+
+	[Fact]
+	public void LaserBurnsAnAlienBetweenThePlayersWithinMaxDistance()
+	{
+		Main main = Scene.Load();
+		Click(start);
+		EnemyBehaviour alien = NextAlien(new Vector3(0, 20, 0));
+		alien.transform.localScale = Vector3.one * 0.8f;
+		main.maxDistance = 2;
+		Run(1);
+		Assert.False(main.GetComponent<LineRenderer>().enabled);
+		Assert.Equal(1, alien.energy);
+		main.maxDistance = 10;
+		Run(1);
+		Assert.Equal(0.825f, alien.energy, 3);
+		Assert.Equal(17, main.points);
+		Run(5);
+		Assert.True(alien == null);
+		Near(new Vector3(0, 20.5f, 0), GameObject.Find("pe_die(Clone)").transform.position);
+	}
+
+	[Fact]
+	public void ContactCostsThePlayerAndBelowZeroEndsTheGame()
+	{
+		Main main = Scene.Load();
+		PlayerBehaviour a = main.players[0], b = main.players[1];
+		Click(start);
+		a.energy = 1;
+		EnemyBehaviour alien = NextAlien(a.transform.position);
+		Run(1);
+		Assert.Equal(0, a.energy);
+		Assert.True(alien == null);
+		Assert.NotNull(GameObject.Find("pe_kill(Clone)"));
+		Assert.Equal(1, main.state);
+		b.energy = 0.5f;
+		main.points = 42;
+		NextAlien(b.transform.position);
+		Run(1);
+		Assert.Equal(2, main.state);
+		Assert.False(b.GetComponent<Renderer>().enabled);
+		Assert.Contains(Engine.drawn, d => d.text.StartsWith("Player A survived - thanks to his partner, Player B! Together you scored 42 "));
+		a.energy = -1;
+		b.energy = 1;
+		Run(1);
+		Assert.Contains(Engine.drawn, d => d.text.StartsWith("Player B survived - thanks to his partner, Player A!"));
+	}
+
+	[Fact]
+	public void TryAgainRestoresThePlayersAndPlaysAgain()
+	{
+		Main main = Scene.Load();
+		PlayerBehaviour a = main.players[0];
+		Click(start);
+		EnemyBehaviour alien = NextAlien();
+		a.energy = -1;
+		main.state = 2;
+		Run(1);
+		Assert.False(a.GetComponent<Renderer>().enabled);
+		Click(start);
+		Run(1);
+		Assert.Equal(1, main.state);
+		Assert.Equal(0, main.points);
+		Assert.All(main.players, p => Assert.Equal(50, p.energy));
+		Assert.True(alien == null && !GameObject.Find("Aliens"));
+		Assert.True(a.GetComponent<Renderer>().enabled && main.GetComponent<LineRenderer>().enabled);
 	}
 }
