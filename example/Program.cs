@@ -16,8 +16,8 @@ while (Engine.running && (line = Console.ReadLine()) != null)
 		for (int i = 0; i < frames && Engine.running; i++)
 			Engine.Frame(keys);
 	else if (words.Length == 3 && words[0] == "click" && float.TryParse(words[1], out float x) && float.TryParse(words[2], out float y))
-		Engine.Frame(keys.Take(0), (x, y));
-	else if (words.SequenceEqual(new[] { "screen" }))
+		Engine.Frame(new KeyCode[0], (x, y));
+	else if (line.Trim() == "screen")
 	{
 		foreach ((Rect rect, string text) in Engine.drawn)
 			Console.WriteLine($"gui {rect} {text}");

@@ -37,6 +37,7 @@ namespace UnityEngine
 			Input.held = new HashSet<KeyCode>(keys);
 			GUI.click = click;
 			drawn.Clear();
+			// Awake and Start mark each behaviour as they pass it.
 			Send(objects, "Awake", b => !b.awoken && (b.awoken = true));
 			Send(objects, "Start", b => b.enabled && !b.started && (b.started = true));
 			Send(objects, "FixedUpdate", b => b.enabled && b.started);
@@ -52,8 +53,10 @@ namespace UnityEngine
 				for (int j = i + 1; j < colliders.Length; j++)
 				{
 					Collider a = colliders[i], b = colliders[j];
-					if ((a.isTrigger || b.isTrigger) && Vector3.Distance(a.transform.position, b.transform.position) < Size(a) + Size(b)
-						&& now.Add((a, b)) && !touching.Contains((a, b)))
+					if (!(a.isTrigger || b.isTrigger) || Vector3.Distance(a.transform.position, b.transform.position) >= Size(a) + Size(b))
+						continue;
+					now.Add((a, b));
+					if (!touching.Contains((a, b)))
 					{
 						Send(new[] { a.gameObject }, "OnTriggerEnter", m => true, b);
 						Send(new[] { b.gameObject }, "OnTriggerEnter", m => true, a);

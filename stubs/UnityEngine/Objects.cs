@@ -175,7 +175,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Holds the line's points; nothing is drawn, so its width has no effect.
+	// Holds the line's points; nothing is drawn or animated, so a width or a cross-fade has no effect.
 	public class LineRenderer : Renderer
 	{
 		public Vector3[] positions = new Vector3[0];
@@ -192,10 +192,9 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		public string clip;
 		public AnimationState this[string name] => states[name];
 		public void AddClip(string name) => states[name] = new AnimationState();
-		public void CrossFade(string animation, float fadeLength) => clip = animation;
+		public void CrossFade(string animation, float fadeLength) { }
 
 		internal override Component Copy(GameObject owner)
 		{
