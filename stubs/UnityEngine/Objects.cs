@@ -175,7 +175,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Holds the line's points; nothing is drawn or animated, so a width or a cross-fade has no effect.
+	// Holds the line's points; nothing is drawn, so its width has no effect.
 	public class LineRenderer : Renderer
 	{
 		public Vector3[] positions = new Vector3[0];
@@ -189,6 +189,7 @@ namespace UnityEngine
 		public float speed = 1;
 	}
 
+	// Holds each clip's speed; nothing is animated, so a cross-fade has no effect.
 	public class Animation : Behaviour
 	{
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
