@@ -53,12 +53,14 @@ public class PlayerBehaviour : MonoBehaviour {
 		// Movement inside this dead zone is ignored, and the idle animation plays instead.
 		if (moveX <= 0.008f && moveX >= -0.008f)
 		{
-			animatedMe.CrossFade("idle", 0.1f);
+			if (animatedMe != null)
+				animatedMe.CrossFade("idle", 0.1f);
 		}
 		else
 		{
 			this.transform.Translate(this.transform.forward * moveX, Space.World);
-			animatedMe.CrossFade("walk", 0.1f);
+			if (animatedMe != null)
+				animatedMe.CrossFade("walk", 0.1f);
 		}
 		
 		if (Mathf.Abs(moveY) > 0.002f)

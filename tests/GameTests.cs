@@ -113,6 +113,13 @@ public class GameTests
 		Assert.InRange(Vector3.Distance(b0, b.position), 0.8f, 1.0f);
 		Assert.Equal(20, a.position.magnitude, 3);
 		Assert.Equal(20, b.position.magnitude, 3);
+		// A player with no Animation in its children walks as well.
+		PlayerBehaviour c = new GameObject { name = "Player C" }.AddComponent<PlayerBehaviour>();
+		c.gameObject.AddComponent<Rigidbody>();
+		c.transform.position = new Vector3(0, 0, 20);
+		c.transform.rotation = Helpers.shortestArcQuat(new Vector3(0, 1, 0), new Vector3(0, 0, 1));
+		Run(25, KeyCode.W);
+		Assert.InRange(Vector3.Distance(new Vector3(0, 0, 20), c.transform.position), 0.8f, 1.0f);
 	}
 
 	[Fact]
