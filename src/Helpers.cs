@@ -21,7 +21,7 @@ public class Helpers : MonoBehaviour {
 	public static void planeSpace1(Vector3 n, out Vector3 p, out Vector3 q)
 	{
 		float a, k;
-		if (Math.Abs(n.z) > 0.70710676908493042f)
+		if (Math.Abs(n.z) > 0.70710678f)
 		{
 			// choose p in y-z plane
 			a = n.y*n.y + n.z*n.z;
@@ -53,7 +53,7 @@ public class Helpers : MonoBehaviour {
 	{
 		float a, k;
 
-		if (Math.Abs(n.z) > 0.70710676908493042f)
+		if (Math.Abs(n.z) > 0.70710678f)
 		{
 			// choose p in y-z plane
 			a = n.y*n.y + n.z*n.z;
