@@ -41,8 +41,8 @@ public class Main : MonoBehaviour {
 
 		if (state == 0)
 		{
-			Rect titlemerect = new Rect(Screen.width/2 - 200, Screen.height/4 - 50, 400, 100);
-			GUI.DrawTexture(titlemerect, titleTexture);
+			Rect titleRect = new Rect(Screen.width/2 - 200, Screen.height/4 - 50, 400, 100);
+			GUI.DrawTexture(titleRect, titleTexture);
 
 			Rect descriptionRect = new Rect(Screen.width/2 - 78, Screen.height/2 + 10, 200, 20);
 
@@ -277,7 +277,7 @@ public class Main : MonoBehaviour {
 		// timeline divides by zero.
 		for (int i=0; i<lineVertexCount; i++)
 		{
-			float timeline = ((float)i) / (float)(lineVertexCount-1);
+			float timeline = (float)i / (lineVertexCount-1);
 			Vector3 pos = Vector3.Slerp(from, to, timeline);
 
 			lineRenderer.SetPosition(i, pos);
