@@ -92,14 +92,14 @@ public class EnemyBehaviour : MonoBehaviour {
 
         Quaternion forwardQuat = this.transform.rotation;
 
-        Vector3 causeOfTurning = this.transform.up;
-        Vector3 currentGravityDir = -gravityDirection;
-        if (causeOfTurning != currentGravityDir)
+        Vector3 currentUp = this.transform.up;
+        Vector3 surfaceUp = -gravityDirection;
+        if (currentUp != surfaceUp)
         {
-            float fAngle = Vector3.Angle( causeOfTurning, currentGravityDir );
+            float fAngle = Vector3.Angle( currentUp, surfaceUp );
             if (fAngle > 0.001f)
             {
-                Quaternion diffQuat = Helpers.shortestArcQuat( causeOfTurning, currentGravityDir );
+                Quaternion diffQuat = Helpers.shortestArcQuat( currentUp, surfaceUp );
                 // tt shrinks as the step angle approaches the remaining angle. Once tt is zero or
                 // below, the remaining tilt is applied in one step instead of slerping.
                 float tt = 0.8f * (fAngle - Mathf.PI*Time.deltaTime) / fAngle;

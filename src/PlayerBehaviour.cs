@@ -87,14 +87,14 @@ public class PlayerBehaviour : MonoBehaviour {
 		
 		Quaternion forwardQuat = this.transform.rotation;
 		
-		Vector3 causeOfTurning = this.transform.up;
-        Vector3 currentGravityDir = -gravityDirection;
-        if (causeOfTurning != currentGravityDir)
+		Vector3 currentUp = this.transform.up;
+        Vector3 surfaceUp = -gravityDirection;
+        if (currentUp != surfaceUp)
         {
-            float fAngle = Vector3.Angle( causeOfTurning, currentGravityDir );
+            float fAngle = Vector3.Angle( currentUp, surfaceUp );
             if (fAngle > 0.001f)
             {
-                Quaternion diffQuat = Helpers.shortestArcQuat( causeOfTurning, currentGravityDir );
+                Quaternion diffQuat = Helpers.shortestArcQuat( currentUp, surfaceUp );
                 // The 0.1 factor makes players right themselves faster than aliens, which use 0.8.
                 float tt = 0.1f * (fAngle - Mathf.PI*Time.deltaTime) / fAngle;
                 if (tt > 0)
