@@ -71,7 +71,7 @@ public class EnemyBehaviour : MonoBehaviour {
         if (Main.instance.state == 2)
             return;
 
-        speed = 1 * Time.deltaTime * speedMul;
+        speed = Time.deltaTime * speedMul;
 
         // Tiny per-step moves are snapped to zero, matching the dead zone the players use.
         if (speed <= 0.008f && speed >= -0.008f)
@@ -116,11 +116,11 @@ public class EnemyBehaviour : MonoBehaviour {
 
         // This needs a target. Main always sets one at spawn, and the null check in Update does
         // not guard this method.
-        Vector3 dirToTank = (this.target.transform.position - this.transform.position).normalized;
+        Vector3 dirToTarget = (this.target.transform.position - this.transform.position).normalized;
         // Projects the direction to the target onto the plane tangent to the moon, so the alien
         // turns only about its own up axis.
-        Vector3 sceneDir = Vector3.Cross(this.transform.up, dirToTank).normalized;
-        Vector3 localGroundDir = Vector3.Cross(sceneDir, this.transform.up).normalized;
+        Vector3 sideDir = Vector3.Cross(this.transform.up, dirToTarget).normalized;
+        Vector3 localGroundDir = Vector3.Cross(sideDir, this.transform.up).normalized;
         Quaternion turnToTarget = Helpers.shortestArcQuat(this.transform.forward, localGroundDir);
         this.transform.rotation = turnToTarget * this.transform.rotation;  
     }
