@@ -78,7 +78,7 @@ public static class Scene
 	static PlayerBehaviour Player(string name, float x)
 	{
 		// Upright on the moon's surface.
-		GameObject g = Body(name, 2, 0.5f, new Vector3(x, Mathf.Sqrt(400 - x * x), 0), 1);
+		GameObject g = Body(name, LayerMask.NameToLayer("Ignore Raycast"), 0.5f, new Vector3(x, Mathf.Sqrt(400 - x * x), 0), 1);
 		g.transform.rotation = Helpers.shortestArcQuat(new Vector3(0, 1, 0), g.transform.position.normalized);
 		g.AddComponent<Rigidbody>();
 		Animation animation = g.AddComponent<Animation>();
